@@ -90,6 +90,7 @@ public class AdsManager : MonoBehaviour {
 		PlayerPrefs.SetInt("NoAds", 0);
 
 		RequestBanner();
+		RequestInterstitial();
 
 		if (adsStatusModified != null)
 			adsStatusModified(noAds);
