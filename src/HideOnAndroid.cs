@@ -4,7 +4,8 @@ public class HideOnAndroid : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // Runs on every platform, hiding the object at its first Start.
+        #if UNITY_ANDROID
         gameObject.SetActive(false);
+        #endif
 	}
 }
