@@ -33,6 +33,11 @@ public class BikesSounds : MonoBehaviour
     public void PickBikeSounds(int id)
     {
         soundID = id;
+        // A looping idle goes on with the picked bike's clip.
+        if (source.loop && source.isPlaying)
+        {
+            PlayBikeIdle();
+        }
     }
 
     public void PlayBikeIdle()

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,15 +11,15 @@ using Xunit;
 /// </summary>
 static class Game
 {
-    public static void Launch(Dictionary<string, object> prefs = null)
+    /// <summary>
+    /// Launches with the saved PlayerPrefs given as key, value pairs.
+    /// </summary>
+    public static void Launch(params object[] savedPrefs)
     {
         Engine.Reset();
-        if (prefs != null)
+        for (int i = 0; i < savedPrefs.Length; i += 2)
         {
-            foreach (KeyValuePair<string, object> entry in prefs)
-            {
-                Engine.Prefs[entry.Key] = entry.Value;
-            }
+            Engine.Prefs[(string)savedPrefs[i]] = savedPrefs[i + 1];
         }
         MainScene.Load();
         Engine.Frame();
@@ -47,6 +46,12 @@ static class Game
     public static string Text(string path)
     {
         return Get<Text>(path).text;
+    }
+
+    public static float Mixer(string name)
+    {
+        Script_MainSoundSystem.instance.masterMixer.GetFloat(name, out float value);
+        return value;
     }
 
     public static void Click(string path)

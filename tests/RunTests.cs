@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using GameAnalyticsSDK;
 using PaperPlaneTools;
 using UnityEngine;
@@ -63,32 +62,19 @@ public class RunTests
         return Array.Exists(Game.Find(path).GetComponents<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name.StartsWith(clip));
     }
 
-    static float Mixer(string name)
-    {
-        Script_MainSoundSystem.instance.masterMixer.GetFloat(name, out float value);
-        return value;
-    }
-
-    static Dictionary<string, object> Prefs(params object[] pairs)
-    {
-        Dictionary<string, object> prefs = new Dictionary<string, object>();
-        for (int i = 0; i < pairs.Length; i += 2) prefs[(string)pairs[i]] = pairs[i + 1];
-        return prefs;
-    }
-
     static string Today(int days = 0) { return DateTime.Now.AddDays(days).ToShortDateString(); }
 
     [Fact]
     public void LaunchShowsMenuPlaysSoundsAppliesSavedChoicesAndBuildsStore()
     {
-        Game.Launch(Prefs("Sound", 0, "Music", 0f, "lastSelectedBike", "Oldie1_B"));
+        Game.Launch("Sound", 0, "Music", 0f, "lastSelectedBike", "Oldie1_B");
         Engine.Run(1);
         Assert.True(Game.Find("StartMenuCanvas").activeSelf && Game.Find("LogoCanvas").activeSelf);
         Assert.True(Playing("SoundSystem", "clip_Ambiant") && Playing("SoundSystem", "clip_Music"));
-        Assert.InRange(Mixer("submasterLPFrequency"), 1800f, 2000f);
+        Assert.InRange(Game.Mixer("submasterLPFrequency"), 1800f, 2000f);
         Assert.True(Playing("SoundSystem/Sound_Motor", "clips_Idle"));
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Equal(-80f, Mixer("musicVolume"));
+        Assert.Equal(-80f, Game.Mixer("musicVolume"));
         Assert.Equal("Sound_Pressed_OFF", Game.Get<Animator>("StartMenuCanvas/SoundButton").lastState);
         Assert.Equal(10, Game.Find("InventoryCanvas/Panel/InventoryViewport/BikesContent").transform.childCount);
         Assert.Contains("Scoot1", PlayerInventory.instance.GetOwnedBikesNames());
@@ -131,7 +117,7 @@ public class RunTests
     [Fact]
     public void SilhouetteAtItsAngleCountsAndMissedOneResetsTheRow()
     {
-        Game.Launch(Prefs("daily", 99, "highest", 99, "dailyDate", Today()));
+        Game.Launch("daily", 99, "highest", 99, "dailyDate", Today());
         Game.StartRun();
         Ride(1);
         Assert.Equal(1, Bike.silhouettesValidatedInSequence);
@@ -150,7 +136,7 @@ public class RunTests
     [Fact]
     public void BeatenRecordsAreSavedShownAndAnnounced()
     {
-        Game.Launch(Prefs("daily", 16, "highest", 20, "dailyDate", Today()));
+        Game.Launch("daily", 16, "highest", 20, "dailyDate", Today());
         Assert.Equal("16", Game.Text("HudCanvas/Panel/DailyText/ScoreText"));
         Game.StartRun();
         ScoreTo(16.2f);
@@ -248,7 +234,7 @@ public class RunTests
     [Fact]
     public void ContinueCountdownRunningOutCountsGameAndConsidersRatingPrompt()
     {
-        Game.Launch(Prefs("GamesCount", 6));
+        Game.Launch("GamesCount", 6);
         Run();
         Assert.Equal("5", Game.Text("HudCanvas/WaitPaneyl/RewardedButton/Text"));
         Engine.Run(4.5f);
@@ -263,7 +249,7 @@ public class RunTests
     [Fact]
     public void RatingPromptShowsOnFifthCountedGame()
     {
-        Game.Launch(Prefs("GamesCount", 4, "highest", 1000));
+        Game.Launch("GamesCount", 4, "highest", 1000);
         Run();
         Assert.Equal(0, RateBox.shows);
         Game.Click("HudCanvas/WaitPaneyl/RefuseButton");
@@ -324,7 +310,7 @@ public class RunTests
     [Fact]
     public void DailyHiddenWhileBestShowsAndOlderDailyStartsAgain()
     {
-        Game.Launch(Prefs("daily", 50, "highest", 11, "dailyDate", Today(-1)));
+        Game.Launch("daily", 50, "highest", 11, "dailyDate", Today(-1));
         Assert.Equal("0", Game.Text("HudCanvas/Panel/DailyText/ScoreText"));
         Assert.Equal(0, Engine.Prefs["daily"]);
         Assert.Equal(Today(), Engine.Prefs["dailyDate"]);
@@ -366,7 +352,7 @@ public class RunTests
     [Fact]
     public void RefusePaysEverySilhouetteOfTheRunEvenAfterTheRowReset()
     {
-        Game.Launch(Prefs("coins", 10));
+        Game.Launch("coins", 10);
         Game.StartRun();
         Ride(1);
         Miss();
@@ -378,15 +364,15 @@ public class RunTests
     [Fact]
     public void RatingPromptOnBestScoreOnlyFromFifthGameOn()
     {
-        Game.Launch(Prefs("GamesCount", 3));
+        Game.Launch("GamesCount", 3);
         Run();
         Game.Click("HudCanvas/WaitPaneyl/RefuseButton");
         Assert.Equal(0, RateBox.shows);
-        Game.Launch(Prefs("GamesCount", 6, "highest", 1000));
+        Game.Launch("GamesCount", 6, "highest", 1000);
         Run();
         Game.Click("HudCanvas/WaitPaneyl/RefuseButton");
         Assert.Equal(0, RateBox.shows);
-        Game.Launch(Prefs("GamesCount", 6));
+        Game.Launch("GamesCount", 6);
         Run();
         Game.Click("HudCanvas/WaitPaneyl/RefuseButton");
         Assert.Equal(1, RateBox.shows);

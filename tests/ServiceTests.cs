@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using GameAnalyticsSDK;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -7,13 +6,6 @@ using Xunit;
 
 public class ServiceTests
 {
-    static Dictionary<string, object> Prefs(params object[] kv)
-    {
-        Dictionary<string, object> prefs = new Dictionary<string, object>();
-        for (int i = 0; i < kv.Length; i += 2) prefs[(string)kv[i]] = kv[i + 1];
-        return prefs;
-    }
-
     static void Crash() { Game.WheelieAndLand(1f); }
 
     static void Refuse() { Game.Click("HudCanvas/WaitPaneyl/RefuseButton"); }
@@ -27,14 +19,12 @@ public class ServiceTests
 
     static string ClipOf(AudioSource source) { return source.clip == null ? null : source.clip.name; }
 
-    static float Mixer(string name) { return Script_MainSoundSystem.instance.masterMixer.parameters[name]; }
-
     static void Send(string path, string method) { Game.Find(path).SendMessage(method); }
 
     [Fact]
     public void TestVersionHasNoAdsUntilSwitchAdsThenASecondGameOverShowsAnInterstitial()
     {
-        Game.Launch(Prefs("GamesCount", 3));
+        Game.Launch("GamesCount", 3);
         Assert.Empty(AdsLog.banner);
         Game.Click("DebugCanvas/SwitchAds");
         Assert.Contains("requested", AdsLog.banner);
@@ -98,7 +88,7 @@ public class ServiceTests
     [Fact]
     public void SwitchAdsTwiceRemovesTheBannerAndInterstitialsAgain()
     {
-        Game.Launch(Prefs("NoAds", 0));
+        Game.Launch("NoAds", 0);
         Assert.True(AdsManager.instance.noAds);
         Game.Click("DebugCanvas/SwitchAds");
         Assert.False(AdsManager.instance.noAds);
@@ -116,7 +106,7 @@ public class ServiceTests
     [Fact]
     public void GameStoreAndPurchaseEventsAreSentAndResumeReconnects()
     {
-        Game.Launch(Prefs("GamesCount", 1));
+        Game.Launch("GamesCount", 1);
         Assert.Contains("rewarded_adReady", GameAnalytics.events);
         CrashAndRefuse();
         Assert.Contains("game_start:Default", GameAnalytics.events);
@@ -141,12 +131,12 @@ public class ServiceTests
     [Fact]
     public void GameMilestonesAreSentOnlyOnTheirExactCount()
     {
-        Game.Launch(Prefs("GamesCount", 9));
+        Game.Launch("GamesCount", 9);
         CrashAndRefuse();
         Assert.Equal(new[] { "10_games_completed:666" }, Tenjin.events);
         CrashAndRefuse();
         Assert.Single(Tenjin.events);
-        Game.Launch(Prefs("GamesCount", 19));
+        Game.Launch("GamesCount", 19);
         CrashAndRefuse();
         Assert.Equal(new[] { "20_games_completed:666" }, Tenjin.events);
     }
@@ -156,10 +146,10 @@ public class ServiceTests
     {
         Game.Launch();
         Assert.Equal("0", Engine.Prefs["cohort"]);
-        Game.Launch(Prefs("cohort", "7"));
+        Game.Launch("cohort", "7");
         Assert.Equal("7", AnalyticsManager.instance.GetCohortID());
         Assert.Equal("7", Engine.Prefs["cohort"]);
-        Game.Launch(Prefs("highest", 12));
+        Game.Launch("highest", 12);
         Assert.False(Engine.Prefs.ContainsKey("cohort"));
         Assert.Equal("", AnalyticsManager.instance.GetCohortID());
     }
@@ -185,26 +175,26 @@ public class ServiceTests
         Game.Click("StartMenuCanvas/SoundButton");
         Game.Click("StartMenuCanvas/MusicButton");
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Equal(-80f, Mixer("musicVolume"));
+        Assert.Equal(-80f, Game.Mixer("musicVolume"));
         Game.Click("StartMenuCanvas/SoundButton");
         Assert.Equal(1f, AudioListener.volume);
         Game.Click("StartMenuCanvas/SoundButton");
-        Game.Launch(new Dictionary<string, object>(Engine.Prefs));
+        Game.Launch("Sound", Engine.Prefs["Sound"], "Music", Engine.Prefs["Music"]);
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Equal(-80f, Mixer("musicVolume"));
+        Assert.Equal(-80f, Game.Mixer("musicVolume"));
         Assert.Equal("Sound_Pressed_OFF", Game.Get<Animator>("StartMenuCanvas/SoundButton").lastState);
         Game.Click("StartMenuCanvas/MusicButton");
-        Assert.Equal(-5f, Mixer("musicVolume"));
+        Assert.Equal(-5f, Game.Mixer("musicVolume"));
     }
 
     [Fact]
     public void SavedOnValuesApplyAtLaunchAndAdsNeverUnmuteAPlayerWhoTurnedSoundOff()
     {
-        Game.Launch(Prefs("Sound", 1, "Music", 1f));
+        Game.Launch("Sound", 1, "Music", 1f);
         Assert.Equal(1f, AudioListener.volume);
-        Assert.Equal(-5f, Mixer("musicVolume"));
+        Assert.Equal(-5f, Game.Mixer("musicVolume"));
         Assert.Null(Game.Get<Animator>("StartMenuCanvas/SoundButton").lastState);
-        Game.Launch(Prefs("Sound", 0));
+        Game.Launch("Sound", 0);
         Game.Click("DebugCanvas/SwitchAds");
         CrashAndRefuse();
         CrashAndRefuse();
@@ -217,8 +207,8 @@ public class ServiceTests
     {
         Game.Launch();
         Engine.Run(1.5f);
-        Assert.InRange(Mixer("submasterLPFrequency"), 1900f, 2000f);
-        Assert.Equal(-60f, Mixer("motorVolume"));
+        Assert.InRange(Game.Mixer("submasterLPFrequency"), 1900f, 2000f);
+        Assert.Equal(-60f, Game.Mixer("motorVolume"));
         Assert.True(Motor().isPlaying && Motor().loop);
         Assert.Equal("clips_Idle0", ClipOf(Motor()));
         Assert.Equal("clip_Music", ClipOf(Channel(6)));
@@ -232,8 +222,8 @@ public class ServiceTests
         Game.StartRun();
         Assert.Equal("clip_UI_Click", ClipOf(Channel(0)));
         Engine.Run(1.5f);
-        Assert.True(Mixer("submasterLPFrequency") > 21000f);
-        Assert.Equal(0f, Mixer("submasterVolume"));
+        Assert.True(Game.Mixer("submasterLPFrequency") > 21000f);
+        Assert.Equal(0f, Game.Mixer("submasterVolume"));
         Engine.SetTouch(true);
         Engine.Frame();
         Assert.Equal("clips_Rev0", ClipOf(Motor()));
@@ -244,7 +234,7 @@ public class ServiceTests
         Send("Diorama/Scenery/Sun", "StartNightAmbiance");
         Engine.SetTouch(false);
         Engine.Run(10f);
-        Assert.True(Mixer("ambiantVolume") < -29f);
+        Assert.True(Game.Mixer("ambiantVolume") < -29f);
     }
 
     [Fact]
@@ -290,7 +280,7 @@ public class ServiceTests
     [Fact]
     public void DebugOverlayButtonsSwitchObjectsAddCoinsAndResetScores()
     {
-        Game.Launch(Prefs("highest", 50, "daily", 40, "dailyDate", System.DateTime.Now.ToShortDateString()));
+        Game.Launch("highest", 50, "daily", 40, "dailyDate", System.DateTime.Now.ToShortDateString());
         Assert.True(Game.Get<Canvas>("DebugCanvas").enabled);
         Game.Click("DebugCanvas/SwitchTrees");
         Game.Click("DebugCanvas/SwitchBuildings");

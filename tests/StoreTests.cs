@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
 using GoogleMobileAds.Api;
@@ -11,13 +10,6 @@ public class StoreTests
     const string Pop = "InventoryCanvas/PopUpPurchasePaneyl";
     const string Buy = Pop + "/PopUpPanel/BuyButton";
     const string Video = "InventoryCanvas/UIPanel/VideoRewardedButton";
-
-    static void Launch(params object[] kv)
-    {
-        var prefs = new Dictionary<string, object>();
-        for (int i = 0; i < kv.Length; i += 2) prefs[(string)kv[i]] = kv[i + 1];
-        Game.Launch(prefs);
-    }
 
     static string Owned(params string[] names) { return string.Concat(names.Select(n => n + "\u001F")); }
     static InventoryBikeButton Tile(int i) { return Game.Find("InventoryCanvas/Panel/InventoryViewport/BikesContent").transform.GetChild(i).GetComponent<InventoryBikeButton>(); }
@@ -42,7 +34,7 @@ public class StoreTests
     [Fact]
     public void OpeningTheStoreShowsTheSelectedBikeCoinsAndRewardedOffer()
     {
-        Launch("coins", 120, "lastSelectedBike", "Dirt2", "ownedBikes", Owned("Scoot1", "Dirt2"));
+        Game.Launch("coins", 120, "lastSelectedBike", "Dirt2", "ownedBikes", Owned("Scoot1", "Dirt2"));
         Open();
         Assert.True(Game.Find("InventoryCanvas").activeSelf);
         Assert.Equal(2f / 9f, Game.Get<Scrollbar>("InventoryCanvas/Panel/BikesScrollbar").value, 4);
@@ -58,7 +50,7 @@ public class StoreTests
     [Fact]
     public void TappingAnOwnedTileOrSwatchRidesAndSavesThatBike()
     {
-        Launch("ownedBikes", Owned("Scoot1", "Scoot1_B"));
+        Game.Launch("ownedBikes", Owned("Scoot1", "Scoot1_B"));
         Open();
         Tap(Tile(7));
         Assert.Equal("Scoot1", Rider());
@@ -78,7 +70,7 @@ public class StoreTests
     [Fact]
     public void BuyingALockedTileOrSwatchTakesThePriceOwnsAndSelectsIt()
     {
-        Launch("coins", 100);
+        Game.Launch("coins", 100);
         Open();
         Tap(Tile(1));
         Assert.True(Game.Find(Pop).activeSelf);
@@ -107,7 +99,7 @@ public class StoreTests
     [Fact]
     public void CoinLabelCountsUpAndBadgeShowsWhenTheCheapestLockedBikeIsAffordable()
     {
-        Launch("coins", 5);
+        Game.Launch("coins", 5);
         Assert.False(Badge());
         Open();
         Game.Click(Video);
@@ -122,7 +114,7 @@ public class StoreTests
     [Fact]
     public void RewardedVideoGivesItsCoinsFiveFramesLaterAndHidesTheButton()
     {
-        Launch();
+        Game.Launch();
         Open();
         Game.Click(Video);
         Assert.Equal("rewarded", AdsLog.shown.Last());
@@ -137,7 +129,7 @@ public class StoreTests
     [Fact]
     public void BackKeyClosesThePopUpThenTheStore()
     {
-        Launch();
+        Game.Launch();
         Open();
         Tap(Tile(1));
         Engine.PressKey(KeyCode.Escape);
@@ -150,7 +142,7 @@ public class StoreTests
     [Fact]
     public void TilesAreSortedByRemotePriceWithDefaultAndTheGiftedScootOwned()
     {
-        Launch();
+        Game.Launch();
         string[] names = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
         int[] prices = { 0, 10, 30, 75, 175, 300, 600, 900, 1200, 1500 };
         for (int i = 0; i < 10; i++)
@@ -161,7 +153,7 @@ public class StoreTests
         }
         Assert.Equal(new[] { "Scoot1" }, OwnedSaved());
         Assert.Equal("Default", Rider());
-        Launch("NoAds", 1, "ownedBikes", "");
+        Game.Launch("NoAds", 1, "ownedBikes", "");
         Assert.True(Tile(7).isBought);
         Assert.Empty(OwnedSaved());
     }
@@ -169,7 +161,7 @@ public class StoreTests
     [Fact]
     public void LastSelectedBikeAndFamilyColoursAreRestoredAtLaunch()
     {
-        Launch("lastSelectedBike", "Scoot1_B", "Scoot1", "Scoot1_B", "Default", "Default_B",
+        Game.Launch("lastSelectedBike", "Scoot1_B", "Scoot1", "Scoot1_B", "Default", "Default_B",
             "ownedBikes", Owned("Scoot1", "Scoot1_B", "Default_B"));
         Assert.Equal("Scoot1_B", Rider());
         Assert.Equal("Default_B", Tile(0).myName);
@@ -181,7 +173,7 @@ public class StoreTests
     [Fact]
     public void PurchaseIsRefusedBelowThePriceAndDuringAnUnlock()
     {
-        Launch("coins", 25);
+        Game.Launch("coins", 25);
         Open();
         Tap(Tile(2));
         Game.Click(Buy);
@@ -204,13 +196,13 @@ public class StoreTests
     [Fact]
     public void BadgeIsWorkedOutAgainAfterAPurchaseAndClearedWhenNothingIsLeft()
     {
-        Launch("coins", 35);
+        Game.Launch("coins", 35);
         Assert.True(Badge());
         Open();
         BuyTile(1);
         Assert.Equal(25, Coins());
         Assert.False(Badge());
-        Launch("coins", 1600, "ownedBikes", Owned("Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1"));
+        Game.Launch("coins", 1600, "ownedBikes", Owned("Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1"));
         Assert.True(Badge());
         Open();
         BuyTile(9);
@@ -221,7 +213,7 @@ public class StoreTests
     [Fact]
     public void CoinLabelDropsAtOnceOnASpend()
     {
-        Launch("coins", 100);
+        Game.Launch("coins", 100);
         Open();
         Tap(Tile(1));
         Game.Click(Buy);
@@ -232,7 +224,7 @@ public class StoreTests
     [Fact]
     public void RewardedButtonHidesWhenUsedWithoutLoadingAndShowsAgainOnReopen()
     {
-        Launch();
+        Game.Launch();
         Open();
         RewardBasedVideoAd.closeNextBeforeReward = true;
         Game.Click(Video);
@@ -250,7 +242,7 @@ public class StoreTests
     [Fact]
     public void EscapeIsLeftToThePopUpAndIgnoredDuringAnUnlock()
     {
-        Launch("coins", 100);
+        Game.Launch("coins", 100);
         Open();
         Tap(Tile(1));
         Game.Click(Buy);
