@@ -58,7 +58,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class Reward : EventArgs

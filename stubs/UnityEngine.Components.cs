@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { m_lastTrigger = name; }
         public void Play(string stateName) { m_lastState = stateName; }
-        public void Play(string stateName, int layer) { m_lastState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime) { m_lastState = stateName; }
 
         public void Rebind()
@@ -37,8 +36,6 @@ namespace UnityEngine
     {
         None = 0,
         Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4,
     }
 
     public class Camera : Behaviour
@@ -91,13 +88,6 @@ namespace UnityEngine
             foreach (KeyValuePair<string, Color> kv in source.m_colors) m_colors[kv.Key] = kv.Value;
         }
 
-        /// <summary>The "_Color" property.</summary>
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public void SetColor(string name, Color value) { m_colors[name] = value; }
 
         /// <summary>A property never set reads as (0, 0, 0, 0).</summary>
@@ -105,9 +95,6 @@ namespace UnityEngine
         {
             return m_colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         }
-
-        /// <summary>True once the property has been set.</summary>
-        public bool HasProperty(string name) { return m_colors.ContainsKey(name); }
 
         internal static Material CreateDefault() { return new Material(Shader.Find("Default-Material")); }
     }
@@ -129,16 +116,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        Texture2D m_texture;
-
         Sprite() { }
-
-        public Texture2D texture { get { return m_texture; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite sprite = new Sprite();
-            sprite.m_texture = texture;
             return sprite;
         }
     }
@@ -162,7 +144,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class MeshRenderer : Renderer { }

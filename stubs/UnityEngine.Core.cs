@@ -8,21 +8,14 @@ namespace UnityEngine
     {
         /// <summary>Always 1/30 s: the game runs at 30 frames a second.</summary>
         public static float deltaTime { get { return Engine.FrameSeconds; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameSeconds; } }
         public static float time { get { return (float)Engine.W.time; } }
-        public static int frameCount { get { return Engine.W.frameCount; } }
     }
 
     public enum KeyCode
     {
-        None,
-        Backspace,
-        Tab,
-        Return,
         Escape,
         Space,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         UpArrow, DownArrow, RightArrow, LeftArrow,
         Mouse0,
     }
@@ -34,11 +27,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.W.touchDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.W.touchUp; }
 
-        public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButton(0) : Engine.W.keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : Engine.W.keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonUp(0) : Engine.W.keysUp.Contains(key); }
 
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
@@ -83,24 +74,21 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Engine.W.prefs[key] = value; }
         public static void SetString(string key, string value) { Engine.W.prefs[key] = value; }
         public static bool HasKey(string key) { return Engine.W.prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Engine.W.prefs.Remove(key); }
         public static void DeleteAll() { Engine.W.prefs.Clear(); }
         public static void Save() { }
     }
 
-    /// <summary>Writes to standard output; logged exceptions are also kept in Engine.Exceptions.</summary>
+    /// <summary>Writes to standard output.</summary>
     public static class Debug
     {
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Console.Out.WriteLine(Text(message)); }
-        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + Text(message)); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + Text(message)); }
 
         public static void LogException(Exception exception)
         {
             if (exception == null) return;
-            Engine.W.exceptions.Add(exception);
             Console.Out.WriteLine(exception.GetType().Name + ": " + exception.Message);
             if (exception.StackTrace != null) Console.Out.WriteLine(exception.StackTrace);
         }
@@ -128,7 +116,6 @@ namespace UnityEngine
 
     public enum NetworkReachability
     {
-        NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork,
     }
@@ -142,8 +129,6 @@ namespace UnityEngine
         }
 
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
-        public static bool isEditor { get { return false; } }
     }
 
     public static class QualitySettings
@@ -172,21 +157,12 @@ namespace UnityEngine
     /// <summary>Labels are kept in Engine.GuiLabels for the host to show.</summary>
     public static class GUI
     {
-        public static void Label(Rect position, string text) { Engine.W.guiLabels.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Engine.W.guiLabels.Add(text); }
     }
 
     public enum TextAnchor
     {
         UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight,
     }
 
     public class GUIStyleState
@@ -208,7 +184,6 @@ namespace UnityEngine
     public sealed class SpaceAttribute : Attribute
     {
         public readonly float height;
-        public SpaceAttribute() { height = 8f; }
         public SpaceAttribute(float height) { this.height = height; }
     }
 
@@ -219,36 +194,6 @@ namespace UnityEngine
         public HeaderAttribute(string header) { this.header = header; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
     /// <summary>AddComponent adds the named components first when the object lacks them, as in Unity.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -258,27 +203,6 @@ namespace UnityEngine
         public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
     }
 }
 
@@ -286,8 +210,6 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name { get { return "Main"; } }
-
         /// <summary>The root objects, active or not, in the order they were made.</summary>
         public GameObject[] GetRootGameObjects()
         {

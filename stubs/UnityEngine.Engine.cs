@@ -22,10 +22,8 @@ namespace UnityEngine
         internal readonly List<Object> pendingDestroys = new List<Object>();
         internal readonly List<KeyValuePair<Object, double>> timedDestroys = new List<KeyValuePair<Object, double>>();
         internal readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
-        internal readonly List<Exception> exceptions = new List<Exception>();
         internal readonly List<string> guiLabels = new List<string>();
         internal readonly System.Random random = new System.Random(Seed);
-        internal readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         internal readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         internal bool touchHeld, touchDown, touchUp;
@@ -48,9 +46,6 @@ namespace UnityEngine
         const double Epsilon = 1e-6;
 
         internal static World W = new World();
-
-        /// <summary>Every exception logged (Debug.LogException) since the last Reset.</summary>
-        public static List<Exception> Exceptions { get { return W.exceptions; } }
 
         /// <summary>The texts of the GUI.Label calls of the last frame.</summary>
         public static List<string> GuiLabels { get { return W.guiLabels; } }
@@ -107,10 +102,8 @@ namespace UnityEngine
         /// <summary>A frame with the key down, then a frame with it up.</summary>
         public static void PressKey(KeyCode key)
         {
-            W.keysHeld.Add(key);
             W.keysDown.Add(key);
             Frame();
-            W.keysHeld.Remove(key);
             W.keysUp.Add(key);
             Frame();
         }

@@ -68,19 +68,6 @@ namespace UnityEngine
         {
             return Cloner.Instantiate(original, parent, true);
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.W.objects.ToArray())
-            {
-                if (go.m_destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.m_components)
-                {
-                    if (c is T found) return found;
-                }
-            }
-            return null;
-        }
     }
 
     public sealed class GameObject : Object
@@ -88,8 +75,6 @@ namespace UnityEngine
         [NotCopied] internal readonly List<Component> m_components = new List<Component>();
         [NotCopied] internal bool m_activeSelf = true;
         [NotCopied] internal readonly RectTransform m_transform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -185,21 +170,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            if (activeInHierarchy)
-            {
-                T own = GetComponent<T>();
-                if (own != null) return own;
-            }
-            foreach (Transform child in m_transform.m_children.ToArray())
-            {
-                T found = child.m_gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, false, null); }
 
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, true, value); }
@@ -247,11 +217,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     }
 
     public class Transform : Component, IEnumerable
@@ -430,27 +395,6 @@ namespace UnityEngine
             foreach (Coroutine c in Engine.W.coroutines)
             {
                 if (c.m_owner == this && c.m_methodName == methodName) c.Stop();
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_owner == this) routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.W.coroutines)
-            {
-                if (c.m_owner == this && ReferenceEquals(c.m_routine, routine)) c.Stop();
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.W.coroutines)
-            {
-                if (c.m_owner == this) c.Stop();
             }
         }
     }

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> m_listeners = new List<Delegate>();
 
-        public void RemoveAllListeners() { m_listeners.Clear(); }
-
         /// <summary>A new event of the same type whose listeners are passed through retarget.</summary>
         internal UnityEventBase CloneWith(Func<Delegate, Delegate> retarget)
         {
@@ -22,18 +20,12 @@ namespace UnityEngine.Events
             foreach (Delegate d in m_listeners) copy.m_listeners.Add(retarget(d));
             return copy;
         }
-
-        internal void Remove(Delegate call)
-        {
-            m_listeners.RemoveAll(d => d.Equals(call));
-        }
     }
 
     /// <summary>A listener's exception is logged and the others still run.</summary>
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -55,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -147,10 +138,6 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter,
-        PointerExit,
-        PointerDown,
-        PointerUp,
         PointerClick,
     }
 
