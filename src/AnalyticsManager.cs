@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using GameAnalyticsSDK;
 using EasyMobile;
 using Facebook.Unity;
+using Firebase.Messaging;
 
 /// <summary>
 /// Singleton that forwards game, ad, purchase and store events to Tenjin and GameAnalytics, and
@@ -50,6 +51,8 @@ public class AnalyticsManager : MonoBehaviour
 			});
 		}
 
+		FirebaseMessaging.TokenReceived += OnTokenReceived;
+
 		// A stored cohort is reused. A player with no cohort but a "highest" key gets none and
 		// keeps an empty cohortID, so only a fresh install is attributed.
 		if (PlayerPrefs.HasKey ("cohort")) { // attribute cohort only once
@@ -57,6 +60,12 @@ public class AnalyticsManager : MonoBehaviour
 		} else if (!PlayerPrefs.HasKey ("highest")) {
 			AttributeCohort ();
 		}
+	}
+
+	// The Firebase Cloud Messaging registration token, shown by the debug overlay.
+	private void OnTokenReceived (object sender, TokenReceivedEventArgs token)
+	{
+		fbTokenID = token.Token;
 	}
 
 	void OnApplicationPause (bool pauseStatus)

@@ -195,7 +195,8 @@ public static class MainScene
         soundButton.gameObject.AddComponent<SoundButton>();
         AddButton(startMenu, "MusicButton", "MUSIC", sound.PlaySound_UI_Switch, sound.SwitchMusic);
 
-        // Debug overlay: a button for each switch of DebugManager, named after it.
+        // Debug overlay: a button for each switch of DebugManager, named after it; SwitchAll takes its
+        // bool from two buttons.
         GameObject debugRoot = Root("DebugCanvas");
         debugRoot.AddComponent<Canvas>();
         DebugManager debugManager = debugRoot.AddComponent<DebugManager>();
@@ -207,6 +208,8 @@ public static class MainScene
                 AddButton(debugRoot, method.Name, method.Name, (UnityAction)method.CreateDelegate(typeof(UnityAction), debugManager));
             }
         }
+        AddButton(debugRoot, "SwitchAllOff", "SwitchAllOff", () => debugManager.SwitchAll(false));
+        AddButton(debugRoot, "SwitchAllOn", "SwitchAllOn", () => debugManager.SwitchAll(true));
         debugManager.fbTokenIDText = Label(debugRoot, "FbTokenID", "", 30).gameObject.AddComponent<InputField>();
         debugManager.buildings = scenery.transform.Find("Buildings").gameObject;
         debugManager.buildingsFelt = scenery.transform.Find("BuildingsFelt").gameObject;

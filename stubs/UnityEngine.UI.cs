@@ -274,6 +274,18 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        private string m_text = "";
+
+        // Shown by the Text on the same object.
+        public string text
+        {
+            get { return m_text; }
+            set
+            {
+                m_text = value;
+                Text shown = GetComponent<Text>();
+                if (shown != null) shown.text = value;
+            }
+        }
     }
 }

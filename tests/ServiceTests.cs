@@ -298,6 +298,22 @@ public class ServiceTests
         Assert.Equal(0, Game.Get<SilhouettesManager>("GameController").simultaneousSilhouettes);
         Game.Click("DebugCanvas/SwitchSilhouettes");
         Assert.Equal(1, Game.Get<SilhouettesManager>("GameController").simultaneousSilhouettes);
+        Game.Click("DebugCanvas/SwitchAllOff");
+        Assert.False(Game.Find("Diorama/Scenery/Buildings").activeSelf);
+        Assert.False(Game.Find("HudCanvas/Panel/DailyText/ScoreText").activeSelf);
+        Assert.Equal(0, Game.Get<SilhouettesManager>("GameController").simultaneousSilhouettes);
+        Game.Click("DebugCanvas/SwitchAllOn");
+        Assert.True(Game.Find("Diorama/Scenery/Trees").activeSelf);
+        Assert.True(Game.Find("HudCanvas/Panel/HighestText/ScoreText").activeSelf);
+        Assert.Equal(1, Game.Get<SilhouettesManager>("GameController").simultaneousSilhouettes);
+    }
+
+    [Fact]
+    public void DebugOverlayShowsTheMessagingToken()
+    {
+        Game.Launch();
+        Assert.NotEmpty(AnalyticsManager.instance.fbTokenID);
+        Assert.Equal(AnalyticsManager.instance.fbTokenID, Game.Text("DebugCanvas/FbTokenID"));
     }
 
     [Fact]
