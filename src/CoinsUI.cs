@@ -23,8 +23,15 @@ public class CoinsUI : MonoBehaviour
         myText.text = PlayerInventory.instance.GetCoins().ToString();
     }
 
+    void OnDestroy()
+    {
+        PlayerInventory.coinsUpdated -= UpdateCoins;
+    }
+
     void UpdateCoins()
     {
+        // A count-up still running would go on writing its own, older target.
+        StopAllCoroutines();
         // The label text is the count-up's start value, so it must always hold a plain integer.
         int currentCoins = int.Parse(myText.text);
         int endCoins = PlayerInventory.instance.GetCoins();

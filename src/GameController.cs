@@ -81,6 +81,7 @@ public class GameController : MonoBehaviour {
         }
         else if (instance != this) { //If not one, destroy us
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject); //Keep my one instance forever
         // vSync is turned off so that targetFrameRate takes effect.
@@ -226,6 +227,7 @@ public class GameController : MonoBehaviour {
     }
 
     public void StartGame() {
+        StopCoroutine("SlowAndStopRotation");
         gameOverTriggered = false;
         gameWasAlreadyOver = false;
         cameraAnimator.SetTrigger("Started");
@@ -339,6 +341,7 @@ public class GameController : MonoBehaviour {
     /// a 3 second countdown. The displayed number is rounded up, so 2.4 seconds left shows 3.
     /// </summary>
     public IEnumerator RewardedCompleted() {
+        StopCoroutine("SlowAndStopRotation");
         cameraAnimator.Play("CameraDown", 0, 1);
         StartCoroutine(MakeSunAppear(0));
         Script_MainSoundSystem.instance.StopMenuEffect();

@@ -77,6 +77,11 @@ public class InventoryManager : MonoBehaviour
         transform.Find("UIPanel/CoinsText").GetComponent<CoinsUI>().StartInit();
     }
 
+    void OnDestroy()
+    {
+        PlayerInventory.coinsUpdated -= OnCoinsUpdated;
+    }
+
     void Update()
     {
         // Triggers the back button only while the purchase pop-up is hidden; the pop-up handles
@@ -122,7 +127,7 @@ public class InventoryManager : MonoBehaviour
             else
             {
                 variantBikes.Add(b);
-                if (!PlayerInventory.instance.GetOwnedBikesNames().Contains(b.name) && b.price < lowestPrice)
+                if (!PlayerInventory.instance.GetOwnedBikesNames().Contains(b.name) && (lowestPrice == 0 || b.price < lowestPrice))
                 {
                     lowestPrice = b.price;
                 }
@@ -177,7 +182,7 @@ public class InventoryManager : MonoBehaviour
     public void PurchaseConfirmed(InventoryBikeButton button)
     {
         button.HasBeenBought();
-        // Recomputes the badge threshold from the tiles that are still unowned.
+        // Recomputes the badge threshold from the bikes that are still unowned.
         DetermineLowestPriceInList();
 
         AnalyticsManager.instance.OnBikePurchased(button.myName);
@@ -188,20 +193,24 @@ public class InventoryManager : MonoBehaviour
     public void PurchaseConfirmed(ColorButton button)
     {
         button.HasBeenBought();
-        DetermineLowestPriceInList();
 
         AnalyticsManager.instance.OnBikePurchased(button.myBike.name);
         PlayerInventory.instance.BoughtNewBike(button.myBike);
+        // Worked out once the variant is owned, so its own price no longer counts.
+        DetermineLowestPriceInList();
+        OnCoinsUpdated();
         SetSelectedBike(button.myBike);
-        InventoryBikeButton ibb = bikeButtons.FirstOrDefault(bikeButton => bikeButton.myBike.name == button.myBike.standardVersion);
+        InventoryBikeButton ibb = bikeButtons.FirstOrDefault(bikeButton => bikeButton.myBike.standardVersion == button.myBike.standardVersion);
         ibb.SetBike(button.myBike);
     }
 
     public void BikeEarned(string bikeName)
     {
         // Matches on myName, which follows the variant the tile currently shows.
+        // At the first launch the gifted bike is earned before the tiles are made; GenInventory
+        // reads it from the owned list then.
         InventoryBikeButton button = bikeButtons.FirstOrDefault(b => b.myName == bikeName);
-        if (!button.isBought)
+        if (button != null && !button.isBought)
         {
             button.HasBeenBought();
             DetermineLowestPriceInList();
@@ -369,7 +378,8 @@ public class InventoryManager : MonoBehaviour
     //Should be called when you buy something and unlock something
     private void DetermineLowestPriceInList()
     {
-        // Scans only standard-bike tiles, each priced by the variant it currently shows.
+        // Scans the standard-bike tiles, each priced by the variant it currently shows, then the
+        // unowned colour variants.
         lowestPrice = 0;
         foreach (InventoryBikeButton button in bikeButtons)
         {
@@ -379,6 +389,13 @@ public class InventoryManager : MonoBehaviour
                 {
                     lowestPrice = button.myPrice;
                 }
+            }
+        }
+        foreach (Bike b in variantBikes)
+        {
+            if (!PlayerInventory.instance.GetOwnedBikesNames().Contains(b.name) && (lowestPrice == 0 || b.price < lowestPrice))
+            {
+                lowestPrice = b.price;
             }
         }
     }

@@ -358,7 +358,7 @@ namespace UnityEngine
             else if (yielded is IEnumerator nested) c.m_waitFor = StartCoroutine(c.m_owner, nested, null);
         }
 
-        static void StopCoroutinesOf(MonoBehaviour mb)
+        internal static void StopCoroutinesOf(MonoBehaviour mb)
         {
             foreach (Coroutine c in W.coroutines)
             {

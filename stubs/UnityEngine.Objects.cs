@@ -397,6 +397,11 @@ namespace UnityEngine
                 if (c.m_owner == this && c.m_methodName == methodName) c.Stop();
             }
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutinesOf(this);
+        }
     }
 
     public class ScriptableObject : Object

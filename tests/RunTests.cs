@@ -199,17 +199,21 @@ public class RunTests
     public void ContinuePlaysVideoCountsDownRestoresScoreAndPaysSilhouettes()
     {
         Game.Launch();
+        GameController.instance.slowdownRotationWhenFallen = 0.03f; // the script's long wind-down
         Game.StartRun();
         Ride(1);
         Land();
         int last = (int)GameController.instance.GetBestScores().highest;
         Game.Click("HudCanvas/WaitPaneyl/RewardedButton");
+        Engine.Frame();
+        float frozenSpeed = Game.Get<Animator>("Diorama").speed;
         Assert.Contains("rewarded", GoogleMobileAds.Api.AdsLog.shown);
         Assert.Equal("3", Game.Text("HudCanvas/RestartCountdownPaneyl/Countdown"));
         Engine.Run(1.2f);
         Assert.Equal("2", Game.Text("HudCanvas/RestartCountdownPaneyl/Countdown"));
         Assert.Equal((float)last, GameController.instance.GetScore());
         Assert.Equal(1, Engine.Prefs["coins"]);
+        Assert.Equal(frozenSpeed, Game.Get<Animator>("Diorama").speed);
         Engine.Run(2);
         Assert.False(Game.Find("HudCanvas/RestartCountdownPaneyl").activeSelf);
         Hover(40, 1);

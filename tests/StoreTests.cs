@@ -94,20 +94,29 @@ public class StoreTests
         Assert.Equal("Oldie1_B", Engine.Prefs["lastSelectedBike"]);
         Assert.Equal("Oldie1_B", Tile(1).myName);
         Assert.Contains("bike_bought:Oldie1_B", GameAnalytics.events);
+        // the family's tile shows the colour saved for it, not the standard bike
+        Game.Launch("coins", 100, "ownedBikes", Owned("Scoot1", "Oldie1"), "Oldie1", "Oldie1_B", "lastSelectedBike", "Oldie1");
+        Open();
+        Tap(Swatch(1));
+        Game.Click(Buy);
+        Engine.Run(2f);
+        Game.Click(Pop + "/PopUpPanel/CloseButton");
+        Assert.False(Game.Find(Pop).activeSelf);
+        Assert.Equal("Oldie1_B", Tile(1).myName);
     }
 
     [Fact]
     public void CoinLabelCountsUpAndBadgeShowsWhenTheCheapestLockedBikeIsAffordable()
     {
-        Game.Launch("coins", 5);
+        Game.Launch("coins", 4);
         Assert.False(Badge());
         Open();
         Game.Click(Video);
         Engine.Run(0.3f);
         int shown = int.Parse(Label());
-        Assert.InRange(shown, 6, 254);
+        Assert.InRange(shown, 5, 253);
         Engine.Run(2.5f);
-        Assert.Equal("255", Label());
+        Assert.Equal("254", Label());
         Assert.True(Badge());
     }
 
@@ -142,7 +151,12 @@ public class StoreTests
     [Fact]
     public void TilesAreSortedByRemotePriceWithDefaultAndTheGiftedScootOwned()
     {
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
         Game.Launch();
+        System.Console.SetOut(console);
+        Assert.DoesNotContain("Exception", log.ToString());
         string[] names = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
         int[] prices = { 0, 10, 30, 75, 175, 300, 600, 900, 1200, 1500 };
         for (int i = 0; i < 10; i++)
@@ -196,13 +210,14 @@ public class StoreTests
     [Fact]
     public void BadgeIsWorkedOutAgainAfterAPurchaseAndClearedWhenNothingIsLeft()
     {
-        Game.Launch("coins", 35);
+        Game.Launch("coins", 35, "ownedBikes", Owned("Scoot1", "Oldie1_B", "Dirt2_B"));
         Assert.True(Badge());
         Open();
         BuyTile(1);
         Assert.Equal(25, Coins());
         Assert.False(Badge());
-        Game.Launch("coins", 1600, "ownedBikes", Owned("Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1"));
+        string[] standards = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
+        Game.Launch("coins", 1600, "ownedBikes", Owned(standards.SelectMany(n => new[] { n, n + "_B" }).Where(n => n != "Quad1").ToArray()));
         Assert.True(Badge());
         Open();
         BuyTile(9);
@@ -219,6 +234,14 @@ public class StoreTests
         Game.Click(Buy);
         for (int i = 0; i < 90 && Coins() == 100; i++) Engine.Frame();
         Assert.Equal("90", Label());
+        // a spend while the rewarded coins still count up
+        Game.Click(Pop + "/PopUpPanel/CloseButton");
+        Game.Click(Video);
+        Engine.Run(0.6f);
+        Tap(Tile(3));
+        Game.Click(Buy);
+        Engine.Run(4f);
+        Assert.Equal("265", Label());
     }
 
     [Fact]
