@@ -11,6 +11,8 @@ public class StoreTests
     const string Buy = Pop + "/PopUpPanel/BuyButton";
     const string Video = "InventoryCanvas/UIPanel/VideoRewardedButton";
 
+    static readonly string[] Standards = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
+
     static string Owned(params string[] names) { return string.Concat(names.Select(n => n + "\u001F")); }
     static InventoryBikeButton Tile(int i) { return Game.Find("InventoryCanvas/Panel/InventoryViewport/BikesContent").transform.GetChild(i).GetComponent<InventoryBikeButton>(); }
     static ColorButton Swatch(int i) { return Game.Find("InventoryCanvas/Panel/ColorsViewport/ColorsContent").transform.GetChild(i).GetComponent<ColorButton>(); }
@@ -157,11 +159,10 @@ public class StoreTests
         Game.Launch();
         System.Console.SetOut(console);
         Assert.DoesNotContain("Exception", log.ToString());
-        string[] names = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
         int[] prices = { 0, 10, 30, 75, 175, 300, 600, 900, 1200, 1500 };
         for (int i = 0; i < 10; i++)
         {
-            Assert.Equal(names[i], Tile(i).myName);
+            Assert.Equal(Standards[i], Tile(i).myName);
             Assert.Equal(prices[i], Tile(i).myPrice);
             Assert.Equal(i == 0 || i == 7, Tile(i).isBought);
         }
@@ -216,8 +217,7 @@ public class StoreTests
         BuyTile(1);
         Assert.Equal(25, Coins());
         Assert.False(Badge());
-        string[] standards = { "Default", "Oldie1", "Dirt2", "Roady1", "American1", "Racer1", "Dirt1", "Scoot1", "GP1", "Quad1" };
-        Game.Launch("coins", 1600, "ownedBikes", Owned(standards.SelectMany(n => new[] { n, n + "_B" }).Where(n => n != "Quad1").ToArray()));
+        Game.Launch("coins", 1600, "ownedBikes", Owned(Standards.SelectMany(n => new[] { n, n + "_B" }).Where(n => n != "Quad1").ToArray()));
         Assert.True(Badge());
         Open();
         BuyTile(9);
