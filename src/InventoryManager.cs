@@ -22,7 +22,7 @@ public class InventoryManager : MonoBehaviour
     GameObject inventoryBikeContent;
     GameObject colorsContent;
     GameObject rewardedButton;
-    Animator bikeAnimator1;
+    Animator bikeAnimator;
     BikePurchasePanel purchasePanel;
     Scrollbar scrollBar;
     EventTrigger backButton;
@@ -53,7 +53,7 @@ public class InventoryManager : MonoBehaviour
         inventoryBikeContent = gameObject.transform.Find("Panel/InventoryViewport/BikesContent").gameObject;
         colorsContent = gameObject.transform.Find("Panel/ColorsViewport/ColorsContent").gameObject;
         rewardedButton = transform.Find("UIPanel/VideoRewardedButton").gameObject;
-        bikeAnimator1 = transform.Find("UIPanel/BikeImage").GetComponent<Animator>();
+        bikeAnimator = transform.Find("UIPanel/BikeImage").GetComponent<Animator>();
         purchasePanel = transform.Find("PopUpPurchasePaneyl").GetComponent<BikePurchasePanel>();
         scrollBar = transform.Find("Panel/BikesScrollbar").GetComponent<Scrollbar>();
         backButton = transform.Find("UIPanel/BackButton").GetComponent<EventTrigger>();
@@ -245,7 +245,7 @@ public class InventoryManager : MonoBehaviour
             Destroy(t.gameObject);
         }
         Bike standardBike = standardBikes.FirstOrDefault(b => b.name == bike.standardVersion);
-        bikeAnimator1.runtimeAnimatorController = bike.imageAnimator;
+        bikeAnimator.runtimeAnimatorController = bike.imageAnimator;
         // Stored so SetScrollbarPosition can scroll back to this bike's tile.
         indexBikeScroll = standardBikes.IndexOf(standardBike);
         CreateColorButton(standardBike); //This one will be standard colors
@@ -260,13 +260,13 @@ public class InventoryManager : MonoBehaviour
 
     public void SetSelectedColor(ColorButton button)
     {
-        bikeAnimator1.runtimeAnimatorController = button.myBike.imageAnimator;
+        bikeAnimator.runtimeAnimatorController = button.myBike.imageAnimator;
         indexBikeScroll = standardBikes.FindIndex(b => b.name == button.myBike.standardVersion);
     }
 
     public void SetSelectedBikeOnStartup()
     {
-        Bike bike = new Bike();
+        Bike bike;
         if (PlayerPrefs.HasKey("lastSelectedBike"))
         {
             // The saved name is looked up in the full list, so it may be a variant.

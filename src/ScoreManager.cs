@@ -171,8 +171,8 @@ public class ScoreManager : MonoBehaviour {
     }
 
     IEnumerator FadeAndMoveScore() {
-        Text _lastScore = Instantiate(scoreUI) as Text; //Duplicate score text to keep the original
-        _lastScore.transform.SetParent(scoreUI.transform.parent.transform);
+        Text _lastScore = Instantiate(scoreUI); //Duplicate score text to keep the original
+        _lastScore.transform.SetParent(scoreUI.transform.parent);
         _lastScore.transform.position = scoreUI.transform.position;
         _lastScore.transform.localScale = scoreUI.transform.localScale;
         _lastScore.color = scoreInitialColor;
